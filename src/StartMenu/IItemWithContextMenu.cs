@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 
-using AppFirst;
 using Microsoft.Win32;
-using System.Data.SQLite;
 using System.Windows.Automation.Peers;
 using BusinessLib;
 
