@@ -54,14 +54,15 @@ namespace StartMenu
             }
 
             /// <summary>
-            /// Removes in place each shortcut whose FullName lacks newPattern, ignoring case. It
-            /// walks backward so RemoveAt never shifts an index not yet visited.
+            /// Removes in place each shortcut whose file name lacks newPattern, ignoring case, as the
+            /// search matches file names only. It walks backward so RemoveAt never shifts an index
+            /// not yet visited.
             /// </summary>
             internal void Filter(string newPattern)
             {
                 for (int i = _items.Count - 1; i >= 0; i--)
                 {
-                    if (!_items[i].FullName.ToLower().Contains(newPattern.ToLower())) _items.RemoveAt(i);
+                    if (!Path.GetFileName(_items[i].FullName).ToLower().Contains(newPattern.ToLower())) _items.RemoveAt(i);
                 }
             }
         }
