@@ -278,7 +278,11 @@ namespace StartMenu
       }
     }
 
-    private XmlDocument LoadVersionXmlFile()
+    /// <summary>
+    /// Reads the version file named in HKLM; null when no file is configured. Also used by the
+    /// settings window's update check.
+    /// </summary>
+    internal static XmlDocument LoadVersionXmlFile()
     {
       string fileName = null;
 
@@ -312,7 +316,10 @@ namespace StartMenu
       return xmlDocument;
     }
 
-    private void CheckNewVersion(XmlDocument xmlDocument)
+    /// <summary>
+    /// Shows the update window when the file names a newer version. Returns whether it did.
+    /// </summary>
+    internal static bool CheckNewVersion(XmlDocument xmlDocument)
     {
       // read version in the file version
       XmlNode versionNode = xmlDocument.SelectSingleNode(@"/data/version");
@@ -331,7 +338,9 @@ namespace StartMenu
         updateWin.CurrentVersion = currentVersion;
         updateWin.NewVersion = newVersion;
         updateWin.ShowDialog();
+        return true;
       }
+      return false;
     }
 
     /// <summary>
