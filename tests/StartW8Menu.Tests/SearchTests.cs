@@ -56,6 +56,9 @@ namespace StartW8Menu.Tests
             var sub1 = Search("key").Single(r => Folder(r) == "sub1");
             sub1.Filter("KEY2");
             Assert.Equal(new[] { "key2" }, sub1.Select(s => s.Name));
+            // Only the file name counts, as in the search: its folder's name holds "sub1".
+            sub1.Filter("sub1");
+            Assert.Empty(sub1);
 
             var search = Search("key");
             var later = new List<DirectorySearch.SearchResult>();
