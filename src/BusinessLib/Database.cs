@@ -125,15 +125,15 @@ namespace BusinessLib
         }
 
         /// <summary>
-        /// Matching is a case-insensitive substring test over cached folder contents. A name found
-        /// in several folders is returned once, as the first one met.
+        /// Matching is a case-insensitive substring test over the root items, then the cached
+        /// folder contents. A name found in several places is returned once, as the first one met.
         /// </summary>
         public Shortcut[] FindByPattern(string pattern)
         {
             var list = new List<Shortcut>();
-            foreach (var pair in _cache)
+            foreach (var items in new[] { GetRootItems() }.Concat(_cache.Values))
             {
-                foreach (var i in pair.Value)
+                foreach (var i in items)
                 {
                     var s = i as Shortcut;
                     if (s != null && s.Name.ToLower().Contains(pattern.ToLower()))

@@ -84,6 +84,20 @@ namespace StartW8Menu.Tests
         }
 
         [Fact]
+        public void ProgramSearchCoversTheRootItems()
+        {
+            // Built as MainWindow does, searched as the search control does.
+            var db = new Database();
+            db.Init();
+            Database._newInstance = db;
+            Database.Instance = db;
+
+            Shortcut found = Assert.Single(Database.Instance.FindByPattern("sAM"));
+            Assert.Equal(Path.Combine(_folders.Common, "Same.lnk"), found.FullName);
+            Assert.Empty(Database.Instance.FindByPattern("nowhere"));
+        }
+
+        [Fact]
         public void AFileAddedUnderAWatchedFolderReachesTheSwappedInstance()
         {
             string added = Path.Combine(_folders.User, "Programs", "Fresh.lnk");

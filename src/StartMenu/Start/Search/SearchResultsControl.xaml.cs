@@ -259,12 +259,23 @@ namespace StartMenu.Start.Search
         private void Result_MouseUp(object sender, MouseButtonEventArgs e)
         {
             var element = sender as FrameworkElement;
-            if (element == null || element.DataContext == null || e.ChangedButton != MouseButton.Left)
+            if (element == null || element.DataContext == null)
             {
                 return;
             }
-            e.Handled = true;
-            Open(element.DataContext);
+            var program = element.DataContext as LeftMenuItem;
+            if (e.ChangedButton == MouseButton.Right && program != null)
+            {
+                // As in the tree: the menu's window owns the shell menu, then the menu closes.
+                e.Handled = true;
+                program.ShowShellContextMenu(Win32Api.FindParentWindow(this));
+                OnCloseRequest();
+            }
+            else if (e.ChangedButton == MouseButton.Left)
+            {
+                e.Handled = true;
+                Open(element.DataContext);
+            }
         }
 
         private void ShowMoreResults_MouseUp(object sender, MouseButtonEventArgs e)
