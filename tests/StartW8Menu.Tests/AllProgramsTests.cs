@@ -69,14 +69,18 @@ namespace StartW8Menu.Tests
             _folders.Watched = true;
         }
 
-        [Fact]
-        public void RootItemsMergeBothStartMenus()
+        static void StartAsMainWindowDoes()
         {
-            // As MainWindow starts it.
             var db = new Database();
             db.Init();
             Database._newInstance = db;
             Database.Instance = db;
+        }
+
+        [Fact]
+        public void RootItemsMergeBothStartMenus()
+        {
+            StartAsMainWindowDoes();
 
             var items = Database.Instance.GetRootItems().Cast<Shortcut>().ToArray();
             Assert.Equal(new[] { "Alpha", "Same", "Zeta" }, items.Select(x => x.Name));
@@ -86,11 +90,8 @@ namespace StartW8Menu.Tests
         [Fact]
         public void ProgramSearchCoversTheRootItems()
         {
-            // Built as MainWindow does, searched as the search control does.
-            var db = new Database();
-            db.Init();
-            Database._newInstance = db;
-            Database.Instance = db;
+            // Searched as the search control does.
+            StartAsMainWindowDoes();
 
             Shortcut found = Assert.Single(Database.Instance.FindByPattern("sAM"));
             Assert.Equal(Path.Combine(_folders.Common, "Same.lnk"), found.FullName);
