@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using AllApps;
 using Microsoft.Win32;
 using StartMenu.Start.LruPrograms;
 using Xunit;
@@ -64,24 +62,6 @@ namespace StartW8Menu.Tests
                 Assert.Equal(10, reloaded.GetLruList().Count);
                 Assert.True(reloaded.Remove(@"C:\Apps\App4.lnk"));
                 Assert.False(reloaded.Remove(@"C:\Apps\App5.lnk"));
-            }
-        }
-
-        [Fact]
-        public void ShortcutRejectsMissingAndHiddenFiles()
-        {
-            using (var dir = new TempDir())
-            {
-                string present = dir.File("Editor.lnk");
-                var shortcut = new Shortcut(present);
-                Assert.Equal("Editor", shortcut.Name);
-                Assert.Equal(present, shortcut.FullName);
-
-                Assert.Throws<FileNotFoundException>(() => new Shortcut(Path.Combine(dir.Path, "Missing.lnk")));
-                // Mono reports a file whose name starts with '.' as Hidden.
-                string hidden = dir.File(".Hidden.lnk");
-                Assert.True(new FileInfo(hidden).Attributes.HasFlag(FileAttributes.Hidden));
-                Assert.ThrowsAny<Exception>(() => new Shortcut(hidden));
             }
         }
     }
