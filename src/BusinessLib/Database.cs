@@ -151,13 +151,16 @@ namespace BusinessLib
 
         /// <summary>
         /// Makes the most recent completed reload the live instance. Until a reload has finished,
-        /// _newInstance is null.
+        /// _newInstance is null and the live instance stays.
         /// </summary>
         public static void SwapToNewData()
         {
             lock (_swapLock)
             {
-                Database.Instance = _newInstance;
+                if (_newInstance != null)
+                {
+                    Database.Instance = _newInstance;
+                }
             }
         }
 

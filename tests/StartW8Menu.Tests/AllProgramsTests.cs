@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using AllApps;
 using BusinessLib;
 using Microsoft.Win32;
@@ -101,8 +102,14 @@ namespace StartW8Menu.Tests
         [Fact]
         public void AFileAddedUnderAWatchedFolderReachesTheSwappedInstance()
         {
+            // A swap before any reload has finished keeps the live instance.
+            StartAsMainWindowDoes();
+            Database._newInstance = null;
+            Database.SwapToNewData();
+            Assert.True(Task.Run(() => Database.Instance).Wait(2000), "no live instance after the swap");
+
             string added = Path.Combine(_folders.User, "Programs", "Fresh.lnk");
-            Database before = Database._newInstance;
+            Database before = Database.Instance;
             File.WriteAllText(added, "x");
             try
             {
