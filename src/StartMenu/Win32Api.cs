@@ -467,8 +467,8 @@ namespace StartMenu
         /// <param name="pattern">Windows Search查询字符串</param>
         public static void OpenSearchWindow(string pattern)
         {
-            // The pattern is inserted into the search-ms URI as given, followed by a trailing &.
-            Run(string.Format("search-ms:query={0}&", pattern), null);
+            // The pattern is escaped into the search-ms URI, followed by a trailing &.
+            Run(string.Format("search-ms:query={0}&", Uri.EscapeDataString(pattern)), null);
         }
 
         /// <summary>
