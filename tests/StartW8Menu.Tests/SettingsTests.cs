@@ -82,20 +82,23 @@ namespace StartW8Menu.Tests
             string own = _path + @"\Own";
             var plain = new SettingBoolItemEx(own, "Plain", false);
             var negated = new SettingNegBoolItemEx(own, "Negated", false);
+            // Under Mono, closing one handle of a key empties the others, and the items close
+            // theirs: each step opens its own.
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(own, true))
             {
                 key.SetValue("Plain", 1, RegistryValueKind.DWord);
                 key.SetValue("Negated", 1, RegistryValueKind.DWord);
-                plain.Load(_key);
-                negated.Load(_key);
-                Assert.True(plain.CurrentValue);
-                Assert.False(negated.CurrentValue);
-
-                negated.CurrentValue = true;
-                negated.Save(_key);
-                Assert.Equal(0, key.GetValue("Negated"));
-                Assert.Null(_key.GetValue("Negated"));
             }
+            plain.Load(_key);
+            negated.Load(_key);
+            Assert.True(plain.CurrentValue);
+            Assert.False(negated.CurrentValue);
+
+            negated.CurrentValue = true;
+            negated.Save(_key);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(own))
+                Assert.Equal(0, key.GetValue("Negated"));
+            Assert.Null(_key.GetValue("Negated"));
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace StartMenu.SettingDialog
     public class SettingBoolItemEx
         : SettingBoolItem
     {
-        RegistryKey _regKey;
+        string _regKey;
 
         public SettingBoolItemEx(string regKey,string registryValueName, bool defaultValue)
             : base(registryValueName, defaultValue)
@@ -52,23 +52,30 @@ namespace StartMenu.SettingDialog
                     tmp = baseKey.CreateSubKey(regKey);
                 }
             }
-            _regKey = tmp;
+            // The key is only made sure of here; each read and write opens it and closes it again.
+            tmp.Close();
+            _regKey = regKey;
         }
 
         protected override bool? GetValue(RegistryKey regKey, string valueName)
         {
             bool? r = null;
-            // _regKey stays open for the item's lifetime and is never disposed here.
-            var v = _regKey.GetValue(valueName);
-            if (v is int)
-                r = (int)v == 1 ? true : false;
+            using (var key = Registry.CurrentUser.CreateSubKey(_regKey))
+            {
+                var v = key.GetValue(valueName);
+                if (v is int)
+                    r = (int)v == 1 ? true : false;
+            }
             return r;
         }
 
         protected override void SaveValue(RegistryKey regKey, string valueName, bool value)
         {
             int v = value ? 1 : 0;
-            _regKey.SetValue(valueName, v, RegistryValueKind.DWord);
+            using (var key = Registry.CurrentUser.CreateSubKey(_regKey))
+            {
+                key.SetValue(valueName, v, RegistryValueKind.DWord);
+            }
         }
     }
 
