@@ -150,15 +150,6 @@ namespace StartMenu.Start
             }
         }
 
-        private void Window_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.Key == Key.Escape)
-            {
-                this.CloseMenu();
-                e.Handled = true;
-            }
-        }
-
         /// <summary>
         /// A click elsewhere or a launched program taking the focus closes the menu.
         /// </summary>
