@@ -22,7 +22,7 @@ namespace StartMenu
             /// A file the Shortcut constructor rejects is dropped silently, so the result can hold
             /// fewer items than fileNames.
             /// </summary>
-            public SearchResult(string[] fileNames, string withPattern, EShortcutType shortcupType)
+            public SearchResult(string[] fileNames, string withPattern, EShortcutType shortcutType)
             {
                 WithPattern = withPattern;
                 _items = new List<Shortcut>();
@@ -30,8 +30,8 @@ namespace StartMenu
                 {
                     try
                     {
-                        Shortcut shortcup = new Shortcut(fileName) { ShortcutType = shortcupType };
-                        _items.Add(shortcup);
+                        Shortcut shortcut = new Shortcut(fileName) { ShortcutType = shortcutType };
+                        _items.Add(shortcut);
                     }
                     catch {}
                 }

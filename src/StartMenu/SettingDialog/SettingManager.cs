@@ -7,7 +7,7 @@ namespace StartMenu.SettingDialog
         /// <summary>
         /// Every non-Ex setting is read from and written to this key under HKEY_CURRENT_USER.
         /// </summary>
-        public const string REGISTER_STARTW8_SUBKETY = @"Software\TALDERIA\StartW8";
+        public const string REGISTER_STARTW8_SUBKEY = @"Software\TALDERIA\StartW8";
 
 
         public Setting Setting { get;private set; }
@@ -25,7 +25,7 @@ namespace StartMenu.SettingDialog
             {
                 // Opened read-only and not created, so a first run loads all defaults without
                 // touching the registry.
-                using (var subKey = regKey.OpenSubKey(REGISTER_STARTW8_SUBKETY))
+                using (var subKey = regKey.OpenSubKey(REGISTER_STARTW8_SUBKEY))
                 {
                     if (subKey != null)
                     {
@@ -41,7 +41,7 @@ namespace StartMenu.SettingDialog
             using (var regKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Default))
             {
                 // Opened writable, or created, because Save writes into it.
-                using (var subKey = GetOrCreatRegisterKey(regKey, REGISTER_STARTW8_SUBKETY))
+                using (var subKey = GetOrCreatRegisterKey(regKey, REGISTER_STARTW8_SUBKEY))
                 {
                     Setting.Save(subKey);
                 }
