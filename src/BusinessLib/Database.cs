@@ -59,9 +59,9 @@ namespace BusinessLib
                 }
             };
 
-            string f1 = AllAppsFactory.GetUserStartMenuFolder();
-            string f2 = AllAppsFactory.GetAllUsersStartMenuFolder();
-            var watcher = new StartMenuFolderWatcher(f1, f2);
+            string userFolder = AllAppsFactory.GetUserStartMenuFolder();
+            string allUsersFolder = AllAppsFactory.GetAllUsersStartMenuFolder();
+            var watcher = new StartMenuFolderWatcher(userFolder, allUsersFolder);
             watcher.FolderChanged += delegate
                 {
                     delayer.Signal();
@@ -180,10 +180,10 @@ namespace BusinessLib
 
             foreach (IItem item in children)
             {
-                var folder2 = item as Folder;
-                if (folder2 != null)
+                var subFolder = item as Folder;
+                if (subFolder != null)
                 {
-                    RecursiveInit(folder2);
+                    RecursiveInit(subFolder);
                 }
             }
         }
@@ -199,15 +199,15 @@ namespace BusinessLib
 
             Shortcut[] allShortcuts = allItems.Where(x => x is AllApps.Shortcut).OrderBy(x=>x.Name).OfType<Shortcut>().ToArray();
             Folder[] allFolders = allItems.Where(x => x is Folder).OrderBy(x => x.Name).OfType<Folder>().ToArray();
-            List<IItem> list2 = new List<IItem>();
+            List<IItem> rootItems = new List<IItem>();
             foreach (Shortcut shortcut in allShortcuts)
             {
                 // check if we already have created an item with the same name
-                IItem item = list2.Find(x => (x is Shortcut && x.Name == shortcut.Name));
+                IItem item = rootItems.Find(x => (x is Shortcut && x.Name == shortcut.Name));
                 if (item == null)
                 {
                     shortcut.ShortcutType = AllApps.EShortcutType.Programs;
-                    list2.Add(shortcut);
+                    rootItems.Add(shortcut);
                 }
             }
             foreach (Folder folder in allFolders)
@@ -215,10 +215,10 @@ namespace BusinessLib
                 // OrderBy is stable, so the surviving folder is the first in factory order. For
                 // example, "Accessories" from the user and all-users folders becomes one Folder
                 // with two paths.
-                Folder item = list2.Find(x => (x is Folder && string.Equals(x.Name, folder.Name, StringComparison.OrdinalIgnoreCase))) as Folder;
+                Folder item = rootItems.Find(x => (x is Folder && string.Equals(x.Name, folder.Name, StringComparison.OrdinalIgnoreCase))) as Folder;
                 if (item == null)
                 {
-                    list2.Add(folder);
+                    rootItems.Add(folder);
                 }
                 else
                 {
@@ -226,7 +226,7 @@ namespace BusinessLib
                 }
             }
 
-            return list2.ToArray();
+            return rootItems.ToArray();
 
          
     }

@@ -388,22 +388,22 @@ namespace StartMenu
             MainWindow.Log(string.Format("Begin Run: Path={0}, Args={1}, Elevated={2}", path, args, elevated));            
             // Environment variables are expanded in both path and args, so %windir% style entries
             // work. The log lines still show the unexpanded text.
-            string path1 = Environment.ExpandEnvironmentVariables(path);
-            string args1 = null;
+            string expandedPath = Environment.ExpandEnvironmentVariables(path);
+            string expandedArgs = null;
             if (args != null)
             {
-                args1 = Environment.ExpandEnvironmentVariables(args);
+                expandedArgs = Environment.ExpandEnvironmentVariables(args);
             }
             int result = -1;
 
             try
             {
-                result = ShellExecute(IntPtr.Zero, elevated ? "runas" : null, path1, args1, null, minimized ? SW_SHOWMINNOACTIVE : SW_SHOWNORMAL);
+                result = ShellExecute(IntPtr.Zero, elevated ? "runas" : null, expandedPath, expandedArgs, null, minimized ? SW_SHOWMINNOACTIVE : SW_SHOWNORMAL);
                 // On access denied, a non-elevated launch is retried once with the runas verb,
                 // which requests elevation.
                 if (SE_ERR_ACCESSDENIED == result && !elevated)
                 {
-                    result = ShellExecute(IntPtr.Zero, "runas", path1, args1, null, minimized ? SW_SHOWMINNOACTIVE : SW_SHOWNORMAL);
+                    result = ShellExecute(IntPtr.Zero, "runas", expandedPath, expandedArgs, null, minimized ? SW_SHOWMINNOACTIVE : SW_SHOWNORMAL);
                 }
             }
             catch (Exception ex)
@@ -424,12 +424,12 @@ namespace StartMenu
         internal static bool ShowProperties(string path)
         {
             MainWindow.Log(string.Format("Begin ShowProperties: Path={0}", path));          
-            string path1 = Environment.ExpandEnvironmentVariables(path);
+            string expandedPath = Environment.ExpandEnvironmentVariables(path);
             int result = -1;
 
             try
             {
-                result = ShellExecute(IntPtr.Zero, "properties", path1, null, null, SW_SHOWNORMAL);
+                result = ShellExecute(IntPtr.Zero, "properties", expandedPath, null, null, SW_SHOWNORMAL);
             }
             catch (Exception ex)
             {
