@@ -144,14 +144,14 @@ namespace StartMenu.Start
             {
                 // Printers has no shell: path here. It runs control.exe with an argument, and Args
                 // is used only by this entry.
-                var view = new RightMenuItem
+                var printers = new RightMenuItem
                 {
                     Title = StartMenu.Resources.Start_RightPanel_Printers,
                     ToolTip = StartMenu.Resources.Start_RightPanel_Printers_ToolTip,
                     Path = @"%WINDIR%\System32\control.exe",
                     Args = "printers"
                 };
-                Data.Add(view);
+                Data.Add(printers);
             }
 
             if(setting.Setting.ShowDefaultPrograms.CurrentValue)
@@ -160,7 +160,7 @@ namespace StartMenu.Start
                 {
                     Title = StartMenu.Resources.Start_RightPanel_DefaultPrograms,
                     ToolTip = StartMenu.Resources.Start_RightPanel_DefaultPrograms_ToolTip,
-                    Path = string.Format(@"shell:::{0}", "{17cd9488-1228-4b2f-88ce-4298e93e0966}")
+                    Path = string.Format(@"shell:::{0}", Win32Api.CLSID_DefaultPrograms)
                 };
                 Data.Add(defaultPrograms);
             }
