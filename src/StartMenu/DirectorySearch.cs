@@ -88,7 +88,7 @@ namespace StartMenu
             int index = pattern.IndexOfAny(System.IO.Path.GetInvalidPathChars());
             while (index >= 0)
             {
-                string s = new string(pattern[index], 1); ;
+                string s = new string(pattern[index], 1);
                 pattern = pattern.Replace(s, string.Empty);
                 index = pattern.IndexOfAny(System.IO.Path.GetInvalidPathChars());
             }
