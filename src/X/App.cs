@@ -30,11 +30,11 @@ namespace X
                 }
             }
 
-            IntPtr hStoreManager = Win32Api.FindStartW8ManagerWindow();
-            if (IntPtr.Zero != hStoreManager)
+            IntPtr hStartW8Manager = Win32Api.FindStartW8ManagerWindow();
+            if (IntPtr.Zero != hStartW8Manager)
             {
                 // An already running manager window is asked to close before this menu starts.
-                Win32Api.PostMessage(hStoreManager, Win32Api.WM_CLOSE, IntPtr.Zero, IntPtr.Zero); //关闭别的实例
+                Win32Api.PostMessage(hStartW8Manager, Win32Api.WM_CLOSE, IntPtr.Zero, IntPtr.Zero); //关闭别的实例
             }
 
             StartMenu.DonateDialog.DonateWindow.DonateScheduler.DisplayDonateDialog();

@@ -24,7 +24,7 @@ namespace StartMenu.Start
 		public ImageControl()
 		{
 			this.InitializeComponent();
-			this.UserAccountImage.Source = _accountPicture;;
+			this.UserAccountImage.Source = _accountPicture;
 		    this.DataContext = this;
 		}
 
@@ -38,11 +38,11 @@ namespace StartMenu.Start
 
             try
             {
-                var ikona = new BitmapImage();
-                ikona.BeginInit();
-                ikona.UriSource = new Uri(fileName);
-                ikona.EndInit();
-                _accountPicture = ikona;
+                var picture = new BitmapImage();
+                picture.BeginInit();
+                picture.UriSource = new Uri(fileName);
+                picture.EndInit();
+                _accountPicture = picture;
                 // Returning here is the only way to skip the fallback bitmap, so it runs only
                 // after the stored picture has loaded.
                 return;
@@ -80,15 +80,15 @@ namespace StartMenu.Start
                         var fileName = dialog.FileName;
                         try
                         {
-                            var ikona = new BitmapImage();
-                            ikona.BeginInit();
-                            ikona.UriSource = new Uri(fileName);
-                            ikona.EndInit();
+                            var picture = new BitmapImage();
+                            picture.BeginInit();
+                            picture.UriSource = new Uri(fileName);
+                            picture.EndInit();
                             // The picture is saved to the registry only after EndInit succeeds, so
                             // a file that fails to load keeps the old picture and the old stored
                             // value.
-                            this.UserAccountImage.Source = ikona;
-                            _accountPicture = ikona;
+                            this.UserAccountImage.Source = picture;
+                            _accountPicture = picture;
                             SaveAccountPictureFileName(fileName);
                         }
                         catch
