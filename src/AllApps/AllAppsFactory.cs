@@ -49,8 +49,7 @@ namespace AllApps
 
         internal static List<IItem> CreateStartMenuAppList(string folderPathList, bool addFolders)
         {
-            List<IItem> list = CreateStartMenuAppList(new List<string> { folderPathList }, addFolders);
-            return list;
+            return CreateStartMenuAppList(new List<string> { folderPathList }, addFolders);
 
         }
 

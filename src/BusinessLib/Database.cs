@@ -236,9 +236,7 @@ namespace BusinessLib
             // Reads the disk on every call and replaces ChildItems.
             folder.FillChildItems();
 
-            var items = folder.ChildItems.ToArray();
-
-            return items;
+            return folder.ChildItems.ToArray();
         }
     }
 }

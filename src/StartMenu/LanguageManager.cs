@@ -52,8 +52,7 @@ namespace StartMenu
         {
             // Compares only the two-letter language, so a "de-AT" request counts as present when a
             // "de-DE" pack exists.
-            bool res = _languages.Exists(x => x.CultureInfo.TwoLetterISOLanguageName == language.TwoLetterISOLanguageName);
-            return res;
+            return _languages.Exists(x => x.CultureInfo.TwoLetterISOLanguageName == language.TwoLetterISOLanguageName);
         }
 
         /// <summary>
@@ -76,8 +75,7 @@ namespace StartMenu
 
         private static bool IsLanguageExist(CultureInfo language)
         {
-            bool res = MainWindow.LanguageManager.ExistLocalization(language);
-            return res;
+            return MainWindow.LanguageManager.ExistLocalization(language);
         }
 
         private void LoadSateliteAssembly(string fileName)

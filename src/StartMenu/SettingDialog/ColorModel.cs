@@ -169,9 +169,7 @@ namespace StartMenu.SettingDialog
 		/// </summary>
 		public ColorModel()
 		{
-			var sman = MainWindow.SettingManager;
-			int index = sman.Setting.ColorTheme.CurrentValue;
-			SelectedIndex = index;
+			SelectedIndex = MainWindow.SettingManager.Setting.ColorTheme.CurrentValue;
 		}
 
 		#endregion

@@ -33,9 +33,7 @@ namespace TreeViewWithViewModelDemo.LoadOnDemand
        
 
             var allItems = BusinessLib.Database.Instance.GetRootItems();
-            var v = new RootViewModel(allItems);
-
-            this.DataContext = v;
+            this.DataContext = new RootViewModel(allItems);
         }
 
        
