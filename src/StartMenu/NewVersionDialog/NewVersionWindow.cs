@@ -15,8 +15,8 @@ namespace StartMenu.NewVersionDialog
         {
             this.InitializeComponent();
             // Lets the XAML bind CurrentVersion and NewVersion. They raise no change notification,
-            // so set them before the window is shown.
-            DataContext = this;
+            // so the binding is made when the window loads, after the caller has set them.
+            Loaded += delegate { DataContext = this; };
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
